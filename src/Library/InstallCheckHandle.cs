@@ -15,14 +15,14 @@ namespace MvcEnterprise.Library
 
         public static void Init(IList<string> extends)
         {
-            string url = "{whatever}";
+            string url = "{{whatever}}";
 
             InstallCheckHandle installCheckHandle = new InstallCheckHandle();
             foreach (var extend in extends)
             {
-                // The pattern has no {0}, so Format returns it unchanged and every extension
+                // The braces are escaped, so Format returns {whatever} and every extension
                 // registers the same one-segment pattern.
-                Route route = new Route(string.Format(url, extend), new InstallCheckRouteHandle());
+                System.Web.Routing.Route route = new System.Web.Routing.Route(string.Format(url, extend), new InstallCheckRouteHandle());
                 string key = string.Format("Install{0}Area", extend);
                 // RouteCollection.Add throws on a duplicate name, so calling Init twice only skips
                 // keys already present.

@@ -1,0 +1,27 @@
+namespace MvcEnterprise.Library.Route
+{
+    using System.Configuration;
+
+    /// <summary>
+    /// Web.config 中的 RouteConfiguration 节
+    /// </summary>
+    public class RouteConfigurationSection : ConfigurationSection
+    {
+        /// <summary>
+        /// 网址扩展名，如 .html；空为无扩展名
+        /// </summary>
+        [ConfigurationProperty("extend")]
+        public string Extend
+        {
+            get
+            {
+                return (string)this["extend"];
+            }
+
+            set
+            {
+                this["extend"] = value;
+            }
+        }
+    }
+}
