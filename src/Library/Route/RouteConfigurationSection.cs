@@ -23,5 +23,17 @@ namespace MvcEnterprise.Library.Route
                 this["extend"] = value;
             }
         }
+
+        /// <summary>
+        /// 路由约束列表 &lt;Constraints&gt;&lt;Constraint name="…"/&gt;&lt;/Constraints&gt;
+        /// </summary>
+        [ConfigurationProperty("Constraints")]
+        public ConstraintCollection Constraints
+        {
+            get
+            {
+                return (ConstraintCollection)this["Constraints"];
+            }
+        }
     }
 }
