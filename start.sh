@@ -3,8 +3,8 @@
 # 用法：bash start.sh [端口，默认 8080] [站点目录，默认 src]
 port=${1:-8080}
 site=$(realpath "${2:-$(dirname "$0")/src}")
-run=$(mktemp -d)
 [ -f "$site/App_Data/MvcEnterprise.db" ] || sqlite3 "$site/App_Data/MvcEnterprise.db" < "$site/App_Data/schema.sql" || exit 1
+run=$(mktemp -d)
 cat > "$run/nginx.conf" <<CONF
 pid $run/nginx.pid;
 events {}
