@@ -30,31 +30,34 @@ namespace MvcEnterprise.Tests
         public void InstallStripsAddsOrFails()
         {
             string site = Sh("mktemp -d");
-            Sh(string.Format("cp -r {0}/src/. {1} && rm -f {1}/App_Data/*.db", Root, site));
+            Sh(string.Format("cp -r {0}/src/. {1} && rm -f {1}/App_Data/*.db && sed -i s/iloveyou/k/ {1}/appSettings.config", Root, site));
             Process host = Process.Start(new ProcessStartInfo("bash", string.Format("{0}/start.sh 8090 {1}", Root, site)) { UseShellExecute = false });
             string db = "sqlite3 " + site + "/App_Data/MvcEnterprise.db ";
             string curl = "curl -s -o /dev/null -w '%{http_code} %{redirect_url}' http://127.0.0.1:8090/";
-            string install = curl + "'Library/Install.aspx?even=iloveyou'";
+            string install = curl + "'Library/Install.aspx?even=k'";
+            Action restore = () => File.Move(site + "/Library/Install.aspx.bak", site + "/Library/Install.aspx");
             Action<string> expect = urls => Assert.Equal(urls, Sh(db + "'SELECT Url FROM MenusSort; SELECT Url FROM AdminMenusSort' && grep -o 'extend=[^ ]*' " + site + "/Web.config"));
             try
             {
                 Assert.Contains("访问失败", Sh("for i in $(seq 90); do curl -sf 127.0.0.1:8090/Library/Install.aspx && break; sleep 1; done"));
                 Sh(db + "\"INSERT INTO MenusSort(Url) VALUES ('/a.html'), ('/b.html?x=1'), ('/c'); INSERT INTO AdminMenusSort(Url) VALUES ('/d.html?y=2'), ('/e')\"");
-                Assert.Contains("访问失败", Sh("curl -s 127.0.0.1:8090/Library/Install.aspx?even=x"));
+                Assert.Contains("访问失败", Sh("curl -s 127.0.0.1:8090/Library/Install.aspx?even=iloveyou"));
                 expect("/a.html\n/b.html?x=1\n/c\n/d.html?y=2\n/e\nextend=\"\"");
 
                 Assert.Equal("302 http://127.0.0.1:8090/", Sh(install));
                 expect("/a\n/b?x=1\n/c\n/d?y=2\n/e\nextend=\"\"");
                 Assert.False(File.Exists(site + "/Library/Route/Install.aspx"));
+                restore();
 
                 File.WriteAllText(site + "/Library/Redirect.aspx", "ok");
                 Assert.Equal("302 http://127.0.0.1:8090/Library/Route/Install.aspx", Sh(install));
-                expect("/a.html\n/b.html?x=1\n/c.html\n/d?y=2\n/e\nextend=\".html\"");
+                expect("/a.html\n/b.html?x=1\n/c.html\n/d.html?y=2\n/e.html\nextend=\".html\"");
                 Assert.Equal("302 http://127.0.0.1:8090/", Sh(curl + "Library/Route/Install.aspx"));
+                restore();
 
                 File.WriteAllText(site + "/Library/Redirect.aspx.html", "ok");
-                Assert.Contains("安装失败", Sh("curl -s '127.0.0.1:8090/Library/Install.aspx?even=iloveyou'"));
-                expect("/a.html\n/b.html?x=1\n/c.html\n/d?y=2\n/e\nextend=\".html\"");
+                Assert.Contains("安装失败", Sh("curl -s '127.0.0.1:8090/Library/Install.aspx?even=k'"));
+                expect("/a.html\n/b.html?x=1\n/c.html\n/d.html?y=2\n/e.html\nextend=\".html\"");
                 Assert.Equal("error", Sh("curl -s 127.0.0.1:8090/probe"));
             }
             finally

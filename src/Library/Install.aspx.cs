@@ -29,7 +29,7 @@ namespace MvcEnterprise.Library
             state.InnerHtml = "\r\n\r\n<table height=\"300\" width=\"900\" align=\"center\">";
 
             //判断是不是主动安装页面
-            if (Request.QueryString["even"] != "iloveyou")
+            if ((Request.QueryString["even"] ?? string.Empty) != WebConfigurationManager.AppSettings["InstallKey"])
             {
                 state.InnerHtml += "\r\n<tr>访问失败：如果想安装，请自动带上正确参数访问该地址</tr></\r\n  </table>";
                 return;
@@ -97,17 +97,31 @@ namespace MvcEnterprise.Library
                         menusSortSrv.Update(item);
                     }
                 }
+
+                foreach (AdminMenusSortRow item in adminMenuList)
+                {
+                    string[] arr = item.Url.Split('?');
+                    if (!arr[0].EndsWith(".html"))
+                    {
+                        if (arr.Length == 1)
+                            item.Url += ".html";
+                        else
+                            item.Url = string.Format("{0}.html?{1}", arr[0], arr[1]);
+                        adminMenuSortSrv.Update(item);
+                    }
+                }
             }
             else
             {
-                state.InnerHtml = "<tr>安装失败：确保支持这样的网址：http://127.0.0.1/Admin/Home/Index</tr></\r\n  </table>";
+                state.InnerHtml += "<tr>安装失败：确保支持这样的网址：http://127.0.0.1/Admin/Home/Index</tr></\r\n  </table>";
                 return;
             }
 
             //保存扩展名
             SaveRouteConfig(extend);
 
-            File.Move(HttpRuntime.AppDomainAppPath + Request.Url.AbsolutePath, string.Format("{0}{1}", HttpRuntime.AppDomainAppPath, Request.Url.AbsolutePath));
+            //安装页改名为 .bak，防止重复安装
+            File.Move(HttpRuntime.AppDomainAppPath + Request.Url.AbsolutePath, string.Format("{0}{1}.bak", HttpRuntime.AppDomainAppPath, Request.Url.AbsolutePath));
 
             string routePage = "/Library/Route/Install.aspx";
             string filePath = Server.MapPath(routePage);
