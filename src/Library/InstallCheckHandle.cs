@@ -17,7 +17,6 @@ namespace MvcEnterprise.Library
         {
             string url = "{{whatever}}";
 
-            InstallCheckHandle installCheckHandle = new InstallCheckHandle();
             foreach (var extend in extends)
             {
                 // The braces are escaped, so Format returns {whatever} and every extension
